@@ -1,0 +1,9 @@
+using UnityEngine;
+public class EnemyRenderer : MonoBehaviour
+{
+    void OnBecameInvisible()
+    {
+        parent.Remove();
+    }
+    public Enemy parent;
+}

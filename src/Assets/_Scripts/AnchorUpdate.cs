@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AnchorUpdate : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+}
