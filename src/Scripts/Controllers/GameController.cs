@@ -23,6 +23,7 @@ public class GameController : MonoBehaviour
     
     private static GameController sharedInstance;
     private bool isUsingControls;
+    private bool isUsingKeyboard;
     private int collectedCurrency;
     private int battleWonCount;
     private int adventuresCompleteBonus;
@@ -521,6 +522,20 @@ public class GameController : MonoBehaviour
     
     private void CheckKeyboardControls()
     {
+        float horizontal = Input.GetAxis("Horizontal");
+        float vertical = Input.GetAxis("Vertical");
+        if(horizontal != 0 || vertical != 0)
+        {
+            Move(new Vector2(horizontal, vertical), vertical);
+            isUsingControls = true;
+            isUsingKeyboard = true;
+        }
+        else if(isUsingKeyboard)
+        {
+            player.Move(Vector2.zero, Constants.PlayerState.kPlayerIdle);
+            isUsingControls = false;
+            isUsingKeyboard = false;
+        }
     }
 
     // Get/Set

@@ -66,6 +66,16 @@ public class KTCamera : MonoBehaviour
         {
             ChangeCameraAngles();
         }
+
+        if(isIndependent)
+        {
+            CheckForRagdollMovement();
+        }
+
+        if(rotateEndCamera)
+        {
+            CheckForPreDefinedRotation();
+        }
     }
 
     private bool GetToRotate()
