@@ -20,6 +20,10 @@ public static class Play
         Time.timeScale = 1f;
         Application.platform = platform;
         UnityEngine.Random.InitState(seed);
+        foreach (string axis in new[] { "Horizontal", "Vertical", "Mouse X", "Mouse Y" }) Input.SetAxis(axis, 0f);
+        Input.SetMouseButton(0, false);
+        Input.SetKey(KeyCode.F, false);
+        Input.SetTouches();
         Load("MenuScene");
     }
 
@@ -57,6 +61,25 @@ public static class Play
         Transform player = GameController.SharedController().player.transform;
         enemy.transform.position = player.position + player.forward * distance;
         return enemy;
+    }
+
+    // Bites until it dies, keeping it in reach.
+    public static void Kill(Enemy enemy)
+    {
+        for (int i = 0; i < 30 && enemy.energyBar.gameObject.activeSelf; i++)
+        {
+            InFront(enemy);
+            Click("Attack");
+            Wait(0.9f);
+        }
+    }
+
+    // Until an animal of that kind is out, or three minutes of play.
+    public static Enemy Await(string tag)
+    {
+        for (int i = 0; i < 5400 && !Enemies().Any(e => e.CompareTag(tag)); i++) Engine.Frame();
+        Engine.Frame();
+        return Enemies().First(e => e.CompareTag(tag));
     }
 
     public static string Log(Action act)

@@ -159,15 +159,15 @@ namespace UnityEngine
                 body.velocity *= Math.Max(0f, 1f - body.drag * dt);
                 body.transform.position += body.velocity * dt;
             }
-            List<Collider> solid = Engine.All<Collider>().Where(c => !c.isTrigger).OrderBy(c => c.id).ToList();
+            Collider[] solid = Engine.All<Collider>().Where(c => !c.isTrigger).OrderBy(c => c.id).ToArray();
+            Bounds[] box = solid.Select(c => c.bounds).ToArray();
+            bool[] moving = solid.Select(c => c.rigidbody != null).ToArray();
             var now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < solid.Count; i++)
+            for (int i = 0; i < solid.Length; i++)
             {
-                Bounds bi = solid[i].bounds;
-                bool body = solid[i].rigidbody != null;
-                for (int j = i + 1; j < solid.Count; j++)
+                for (int j = i + 1; j < solid.Length; j++)
                 {
-                    if ((body || solid[j].rigidbody != null) && Touching(bi, solid[j].bounds)) now.Add((solid[i], solid[j]));
+                    if ((moving[i] || moving[j]) && Touching(box[i], box[j])) now.Add((solid[i], solid[j]));
                 }
             }
             foreach (var pair in now.Where(p => !contacts.Contains(p)).ToList()) Report("OnCollisionEnter", pair);
