@@ -95,3 +95,18 @@ public class AdventureTests
         Assert.True(Controller.IsAdventureUnlocked(3));
     }
 }
+
+public class ControllerTests
+{
+    [Fact]
+    public void UpgradePricesDoubleAndPointsStopAtTen()
+    {
+        NewInstall();
+        for (int i = 1; i <= 11; i++)
+        {
+            Controller.UpdateSpeed();
+            Assert.Equal((System.Math.Min(10, i + 1), 100 << i), (Controller.GetSpeedPoints(), Controller.GetSpeedUpgradePrice()));
+        }
+        Assert.Equal(52, Controller.GetSpeed());
+    }
+}
