@@ -106,7 +106,8 @@ public static class Program
         KTPlayer player = UnityEngine.Object.FindObjectOfType<KTPlayer>();
         if (player != null)
         {
-            Console.WriteLine("  player at " + player.transform.position + " " + player.State + " " + player.model.animation.playing);
+            Console.WriteLine("  player at " + player.transform.position + " facing " + player.transform.eulerAngles.y.ToString("F0", CultureInfo.InvariantCulture)
+                + " " + player.State + " " + player.model.animation.playing);
         }
         foreach (Enemy enemy in UnityEngine.Object.FindObjectsOfType<Enemy>())
         {

@@ -266,20 +266,20 @@ public static class Scenes
         // In the generator's order: warthog, gazelle, zebra, hyena, lion, elephant, rhino, rabbit, cheetah.
         generator.enemies = new[]
         {
-            Prefab(prefabs, "Warthog", Constants.EnemyType.kEnemyWarthog, Constants.ExtraType.kExtraNone, 60, 40, 700, 4, 1.2f),
-            Prefab(prefabs, "Gazelle", Constants.EnemyType.kEnemyGazelle, Constants.ExtraType.kExtraNone, 40, 30, 900, 0, 1.2f),
-            Prefab(prefabs, "Zebra", Constants.EnemyType.kEnemyZebra, Constants.ExtraType.kExtraNone, 80, 50, 800, 0, 1.6f),
-            Prefab(prefabs, "Hyena", Constants.EnemyType.kEnemyHyena, Constants.ExtraType.kExtraNone, 70, 60, 750, 6, 1.2f),
-            Prefab(prefabs, "Lion", Constants.EnemyType.kEnemyLion, Constants.ExtraType.kExtraNone, 150, 150, 850, 12, 1.6f),
-            Prefab(prefabs, "Elephant", Constants.EnemyType.kEnemyElephant, Constants.ExtraType.kExtraNone, 250, 200, 500, 14, 3f),
-            Prefab(prefabs, "Rhino", Constants.EnemyType.kEnemyRhino, Constants.ExtraType.kExtraNone, 200, 150, 600, 10, 2.2f),
-            Prefab(prefabs, "Rabbit", Constants.EnemyType.kEnemyRabbit, Constants.ExtraType.kExtraNone, 20, 10, 700, 0, 0.5f, true),
-            Prefab(prefabs, "Cheetah", Constants.EnemyType.kEnemyCheetah, Constants.ExtraType.kExtraNone, 100, 120, 1000, 8, 1.3f),
+            Prefab(prefabs, "Warthog", Constants.EnemyType.kEnemyWarthog, Constants.ExtraType.kExtraNone, 60, 40, 600, 4, 1.2f),
+            Prefab(prefabs, "Gazelle", Constants.EnemyType.kEnemyGazelle, Constants.ExtraType.kExtraNone, 40, 30, 700, 0, 1.2f),
+            Prefab(prefabs, "Zebra", Constants.EnemyType.kEnemyZebra, Constants.ExtraType.kExtraNone, 80, 50, 600, 0, 1.6f),
+            Prefab(prefabs, "Hyena", Constants.EnemyType.kEnemyHyena, Constants.ExtraType.kExtraNone, 70, 60, 650, 6, 1.2f),
+            Prefab(prefabs, "Lion", Constants.EnemyType.kEnemyLion, Constants.ExtraType.kExtraNone, 150, 150, 750, 12, 1.6f),
+            Prefab(prefabs, "Elephant", Constants.EnemyType.kEnemyElephant, Constants.ExtraType.kExtraNone, 250, 200, 450, 14, 3f),
+            Prefab(prefabs, "Rhino", Constants.EnemyType.kEnemyRhino, Constants.ExtraType.kExtraNone, 200, 150, 550, 10, 2.2f),
+            Prefab(prefabs, "Rabbit", Constants.EnemyType.kEnemyRabbit, Constants.ExtraType.kExtraNone, 20, 10, 500, 0, 0.5f, true),
+            Prefab(prefabs, "Cheetah", Constants.EnemyType.kEnemyCheetah, Constants.ExtraType.kExtraNone, 100, 120, 900, 8, 1.3f),
         };
-        generator.hyenaMate = Prefab(prefabs, "HyenaMate", Constants.EnemyType.kEnemyHyena, Constants.ExtraType.kExtraHyena, 70, 0, 750, 0, 1.2f);
-        generator.specialHyena = Prefab(prefabs, "SpecialHyena", Constants.EnemyType.kEnemyHyena, Constants.ExtraType.kExtraSpecialHyena, 120, 100, 800, 8, 1.4f);
-        generator.babbyWarthog = Prefab(prefabs, "BabyWarthog", Constants.EnemyType.kEnemyWarthog, Constants.ExtraType.kExtraBabyWarthog, 30, 50, 650, 0, 0.7f, true);
-        generator.babyElephant = Prefab(prefabs, "BabyElephant", Constants.EnemyType.kEnemyElephant, Constants.ExtraType.kExtraBabyElephant, 100, 150, 450, 0, 1.6f);
+        generator.hyenaMate = Prefab(prefabs, "HyenaMate", Constants.EnemyType.kEnemyHyena, Constants.ExtraType.kExtraHyena, 70, 0, 650, 0, 1.2f);
+        generator.specialHyena = Prefab(prefabs, "SpecialHyena", Constants.EnemyType.kEnemyHyena, Constants.ExtraType.kExtraSpecialHyena, 120, 100, 700, 8, 1.4f);
+        generator.babbyWarthog = Prefab(prefabs, "BabyWarthog", Constants.EnemyType.kEnemyWarthog, Constants.ExtraType.kExtraBabyWarthog, 30, 50, 450, 0, 0.7f, true);
+        generator.babyElephant = Prefab(prefabs, "BabyElephant", Constants.EnemyType.kEnemyElephant, Constants.ExtraType.kExtraBabyElephant, 100, 150, 350, 0, 1.6f);
         generator.maxWarthog = 4;
         generator.maxGazelle = 8;
         generator.maxZebra = 8;
