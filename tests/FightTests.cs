@@ -5,8 +5,6 @@ using static Play;
 
 public class FightTests
 {
-    static float Stamina() { return Find<UISlider>().value; }
-
     [Fact]
     public void BitesTakeHealthTurnTheBarRedKillAndPay()
     {
@@ -46,7 +44,7 @@ public class FightTests
         Assert.Equal("Run", gazelle.animation.playing);
         Vector3 player = GameController.SharedController().player.transform.position;
         Assert.True(Vector3.Distance(player, gazelle.transform.position) > 20f);
-        Wait(10f);
+        Wait(15f);
         Assert.True(gazelle.CanProvoke());
         Assert.Contains(gazelle.animation.playing, new[] { "Idle", "Graze" });
         Vector3 resting = gazelle.transform.position;

@@ -54,6 +54,8 @@ public static class Play
     // Until the camera's intro ends and the enemies come.
     public static void Intro() { for (int i = 0; i < 400 && Enemies().Length == 0; i++) Engine.Frame(); }
 
+    public static float Stamina() { return Find<UISlider>().value; }
+
     public static Enemy[] Enemies() { return UnityEngine.Object.FindObjectsOfType<Enemy>(); }
 
     public static Enemy InFront(Enemy enemy, float distance = 4f)

@@ -5,8 +5,6 @@ using static Play;
 
 public class PlayTests
 {
-    static float Stamina() { return Find<UISlider>().value; }
-
     [Fact]
     public void WildGameStartsWithFullStaminaAndNoMeat()
     {

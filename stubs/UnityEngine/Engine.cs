@@ -30,7 +30,7 @@ namespace UnityEngine
         internal static double now;
         internal static string loadedLevel;
 
-        public static int frameCount { get; private set; }
+        static int frameCount;
 
         public static void Register(string sceneName, Action build) { scenes[sceneName] = build; }
 
@@ -316,7 +316,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float timeScale = 1f;
-        public static float time { get { return (float)Engine.now; } }
         public static float fixedDeltaTime { get { return 0.02f; } }
     }
 

@@ -21,7 +21,6 @@ namespace UnityEngine
         public float x, y, z;
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0f) { }
 
         public float this[int i] { get { return i == 0 ? x : i == 1 ? y : z; } }
 

@@ -51,9 +51,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Transform transform;
-        public Collider collider;
-        public Vector3 point, normal;
-        public float distance;
+        public Vector3 normal;
     }
 
     public struct LayerMask
@@ -89,7 +87,7 @@ namespace UnityEngine
                 {
                     distance = d;
                     found = true;
-                    hit = new RaycastHit { transform = c.transform, collider = c, point = ray.origin + ray.direction * d, normal = normal, distance = d };
+                    hit = new RaycastHit { transform = c.transform, normal = normal };
                 }
             }
             return found;
