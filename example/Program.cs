@@ -68,9 +68,15 @@ public static class Program
         return button != null;
     }
 
+    // The screen is 1200 wide round x = 0; the menu's panels slide in and out of it.
+    static bool InView(Transform t)
+    {
+        return Math.Abs(t.position.x) < 600f;
+    }
+
     static bool OnScreen(Component widget)
     {
-        return Math.Abs(widget.transform.position.x) < 600f && !(widget is UIButton) && widget.transform.parent?.GetComponent<UIButton>() == null;
+        return InView(widget.transform) && !(widget is UIButton) && widget.transform.parent?.GetComponent<UIButton>() == null;
     }
 
     static string Text(Component widget)
@@ -86,7 +92,7 @@ public static class Program
         Console.WriteLine("scene " + Application.loadedLevelName);
         foreach (MonoBehaviour widget in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
         {
-            if (widget is UIButton && Math.Abs(widget.transform.position.x) < 600f)
+            if (widget is UIButton && InView(widget.transform))
             {
                 var parts = Enumerable.Range(0, widget.transform.childCount).Select(i => widget.transform.GetChild(i).gameObject)
                     .Where(g => g.activeSelf).Select(g => (Component)g.GetComponent<UILabel>() ?? g.GetComponent<UISprite>()).Where(c => c != null).Select(Text);
@@ -98,7 +104,7 @@ public static class Program
             }
         }
         Menu menu = UnityEngine.Object.FindObjectOfType<Menu>();
-        if (menu != null && Math.Abs(menu.upgradesMenuTransform.position.x) < 600f)
+        if (menu != null && InView(menu.upgradesMenuTransform))
         {
             Func<Transform, int> bars = g => Enumerable.Range(0, g.childCount).Count(i => g.GetChild(i).gameObject.activeSelf);
             Console.WriteLine("  bars: strength " + bars(menu.strengthBarGroup) + ", speed " + bars(menu.speedBarGroup) + ", stamina " + bars(menu.staminaBarGroup));

@@ -5,13 +5,12 @@ using static Play;
 
 public class AdventureTests
 {
-    static GameController Adventure(int number)
+    static void Adventure(int number)
     {
         Controller.UnlockAdventure(number);
-        GameController game = Start("LevelButton_" + number);
+        Start("LevelButton_" + number);
         Click("AdventuresPlay");
         Intro();
-        return game;
     }
 
     [Fact]

@@ -9,7 +9,7 @@ public class FightTests
     public void BitesTakeHealthTurnTheBarRedKillAndPay()
     {
         NewInstall();
-        GameController game = Start("WildPlay");
+        Start("WildPlay");
         Intro();
         Enemy zebra = Await("Zebra");
         EnergyBarToolkit.FilledRenderer3D fill = zebra.energyBar.GetComponent<EnergyBarToolkit.FilledRenderer3D>();
@@ -93,7 +93,7 @@ public class FightTests
     public void DeadAnimalsGoBackToThePoolOnceOutOfView()
     {
         NewInstall();
-        GameController game = Start("WildPlay");
+        Start("WildPlay");
         Intro();
         Enemy rabbit = Await("Rabbit");
         Kill(rabbit);
