@@ -210,6 +210,7 @@ public static class Scenes
         EasyJoystick joystick = Make("Joystick", ui.transform).AddComponent<EasyJoystick>();
         joystick.receiver = controller;
         joystick.speed = new Vector2(100f, 25f);
+        game.keyboardSpeed = joystick.speed;
 
         GameObject stamina = Make("Stamina", ui.transform);
         stamina.AddComponent<UISlider>();

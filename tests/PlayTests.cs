@@ -130,8 +130,15 @@ public class PlayTests
         Wait(1f);
         Assert.Equal(Constants.PlayerState.kPlayerRunning, player.State);
         Assert.True(game.UsingControls);
-        Assert.True(Vector3.Distance(stopped, player.transform.position) > 0.5f);
+        Assert.InRange(Vector3.Distance(stopped, player.transform.position), 15f, 25f);
+        float heading = player.transform.eulerAngles.y;
+        Input.SetAxis("Vertical", 0.3f);
+        Input.SetAxis("Horizontal", -1f);
+        Wait(1f);
+        Assert.Equal(Constants.PlayerState.kPlayerWalking, player.State);
+        Assert.InRange(player.transform.eulerAngles.y, heading - 50f, heading - 40f);
         Input.SetAxis("Vertical", 0f);
+        Input.SetAxis("Horizontal", 0f);
         Wait(1f);
         Assert.Equal(Constants.PlayerState.kPlayerIdle, player.State);
         Assert.False(game.UsingControls);

@@ -20,6 +20,7 @@ public class GameController : MonoBehaviour
     public float maxTerrainZPos;
     public float gameOverNormalYPos = 60;
     public float gameOverSpecialYPos = 140;
+    public Vector2 keyboardSpeed;
     
     private static GameController sharedInstance;
     private bool isUsingControls;
@@ -526,7 +527,7 @@ public class GameController : MonoBehaviour
         float vertical = Input.GetAxis("Vertical");
         if(horizontal != 0 || vertical != 0)
         {
-            Move(new Vector2(horizontal, vertical), vertical);
+            Move(new Vector2(horizontal * keyboardSpeed.x, vertical * keyboardSpeed.y), vertical);
             isUsingControls = true;
             isUsingKeyboard = true;
         }
