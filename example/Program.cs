@@ -15,7 +15,17 @@ public static class Program
         Engine.Frame();
         Console.WriteLine("commands: click NAME | wait SECONDS | move X Y | release | axis NAME VALUE | mouse 0|1 | touch DX | show | quit");
         string line;
-        while ((line = Console.ReadLine()) != null && Command(line)) { }
+        while ((line = Console.ReadLine()) != null)
+        {
+            try
+            {
+                if (!Command(line)) break;
+            }
+            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+            {
+                Console.WriteLine("missing or bad argument in \"" + line + "\": " + e.Message);
+            }
+        }
     }
 
     public static bool Command(string line)

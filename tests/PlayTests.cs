@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -52,7 +54,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void WildEnemiesComeAfterTheCameraIntroFromAPoolOf44()
+    public async Task WildEnemiesComeAfterTheCameraIntroFromAPoolOf44()
     {
         NewInstall();
         Start("WildPlay");
@@ -71,6 +73,10 @@ public class PlayTests
         int first = Enemies().Length;
         Wait(10.1f);
         Assert.True(Enemies().Length > first);
+        // Once the pool is used up, a new group places what it can and play goes on, at the shorter frames of 60 fps (half-speed time) too.
+        Time.timeScale = 0.5f;
+        Task placing = Task.Run(() => Wait(200f));
+        Assert.True(await Task.WhenAny(placing, Task.Delay(TimeSpan.FromSeconds(60))) == placing, "placing a group hangs once the pool is used up");
     }
 
     [Fact]
@@ -142,5 +148,11 @@ public class PlayTests
         Wait(1f);
         Assert.Equal(Constants.PlayerState.kPlayerIdle, player.State);
         Assert.False(game.UsingControls);
+        // Over half a second off the ground, running north keeps the hyena's own vertical speed (none, with no gravity here).
+        player.transform.position += Vector3.up * 10f;
+        player.transform.eulerAngles = Vector3.zero;
+        joystick.Hold(new Vector2(0f, 1f));
+        Wait(1f);
+        Assert.InRange(player.transform.position.y, 9.5f, 10.5f);
     }
 }

@@ -316,7 +316,7 @@ public class Enemy : MonoBehaviour
         if (Physics.Raycast(ray, out hit, collider.bounds.extents.y * 2))
         {
             Quaternion q = Quaternion.FromToRotation(myTransform.up, hit.normal) * myTransform.rotation;
-            q.eulerAngles = new Vector3(q.eulerAngles.x, q.eulerAngles.y, myTransform.rotation.z);
+            q.eulerAngles = new Vector3(q.eulerAngles.x, q.eulerAngles.y, myTransform.eulerAngles.z);
             myTransform.rotation = Quaternion.Lerp(myTransform.rotation, q, Time.deltaTime * 4);
         }
     }

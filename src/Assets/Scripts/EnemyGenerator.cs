@@ -60,6 +60,10 @@ public class EnemyGenerator : MonoBehaviour
     Enemy GetEnemyToAdd()
     {
         Enemy enemy = null;
+        if (!enemyList.Exists(e => e.IsFree()))
+        {
+            return null;
+        }
 
         Constants.EnemyType type = GetEnemyTypeToAdd(Constants.EnemyType.kEnemyNone);
 
@@ -366,6 +370,7 @@ public class EnemyGenerator : MonoBehaviour
         enemyList.Add(specEnemy);
         specEnemy.transform.parent = enemyPool;
         specEnemy.Init();
+        totalEnemies++;
     }
 
     public void Init(Constants.ExtraType extra, int extraCount, Constants.EnemyType parentType)
@@ -494,7 +499,7 @@ public class EnemyGenerator : MonoBehaviour
             if (enemyList.Contains(enemy))
             {
                 enemyList.Remove(enemy);
-                Destroy(enemy);
+                Destroy(enemy.gameObject);
             }
         }
     }

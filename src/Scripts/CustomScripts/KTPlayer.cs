@@ -170,7 +170,7 @@ public class KTPlayer : MonoBehaviour {
 			Vector3 velocity = moveDir * movingVec.y;
 			
 			if(inAirTime > 0.5f) {
-				float yval = myRigidBody.velocity.z * 1f;
+				float yval = myRigidBody.velocity.y * 1f;
 
 				if(yval > 0) {
 					yval *= -1f;
@@ -267,7 +267,7 @@ public class KTPlayer : MonoBehaviour {
 		
 		if(Physics.Raycast(ray, out hit, collider.bounds.extents.y * 2f)) {
 			Quaternion rot = Quaternion.FromToRotation(transform.up, hit.normal) * myTransform.rotation;
-			rot.eulerAngles = new Vector3(rot.eulerAngles.x, rot.eulerAngles.y, myTransform.rotation.z);
+			rot.eulerAngles = new Vector3(rot.eulerAngles.x, rot.eulerAngles.y, myTransform.eulerAngles.z);
 
 			myTransform.rotation = Quaternion.Lerp(myTransform.rotation, rot, Time.deltaTime * 1f);
 		}

@@ -127,7 +127,7 @@ public class Menu : MonoBehaviour {
 	#region Motion
 
 	private void Move(Transform panel1, Transform panel2, Vector2 panel1TargetPos, Vector2 panel2TargetPos, bool isInstant = false) {
-		if(!IsPopupShowing()) {
+		if(!IsPopupShowing() && !isMoving) {
 			if(!isMoving) {
 				isMoving = true;
 			}
