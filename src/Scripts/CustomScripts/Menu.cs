@@ -128,9 +128,7 @@ public class Menu : MonoBehaviour {
 
 	private void Move(Transform panel1, Transform panel2, Vector2 panel1TargetPos, Vector2 panel2TargetPos, bool isInstant = false) {
 		if(!IsPopupShowing() && !isMoving) {
-			if(!isMoving) {
-				isMoving = true;
-			}
+			isMoving = true;
 
 			if(isInstant) {
 				panel1.transform.localPosition = panel1TargetPos;
