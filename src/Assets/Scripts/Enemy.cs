@@ -107,7 +107,6 @@ public class Enemy : MonoBehaviour
                 CancelInvoke("ContinueIdleAnimation");
                 animation.CrossFade(attackAnimName);
 
-                KTPlayer player = playerTransform.GetComponent<KTPlayer>();
                 CancelInvoke("DecreasePlayerHealth");
                 CheckForPlayerRotation();
 

@@ -178,7 +178,6 @@ public class EnemyGenerator : MonoBehaviour
 
             Vector3[] dirs = new Vector3[enemiesCanBeAdded];
             Vector2[] addVectors = new Vector2[enemiesCanBeAdded];
-            int i = 0;
             dirs[0] = Vector3.back;
             dirs[1] = Vector3.left;
             dirs[2] = Vector3.right;
@@ -200,7 +199,7 @@ public class EnemyGenerator : MonoBehaviour
                 addVectors[4] = new Vector2(-tempVector.x, -tempVector.y);
             }
 
-            for (i = 0; i < enemiesCanBeAdded; i++)
+            for (int i = 0; i < enemiesCanBeAdded; i++)
             {
                 if (Controller.GetGameType() == Constants.GameType.kGameTypeBattles)
                 {
@@ -413,7 +412,6 @@ public class EnemyGenerator : MonoBehaviour
                 {
                     int random = Random.Range(0, 15);
                     Vector3 tempPosVector2 = Vector3.zero;
-                    float difference = 0.04f;
 
                     if (random < 5)
                     {

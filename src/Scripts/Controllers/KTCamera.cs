@@ -167,8 +167,6 @@ public class KTCamera : MonoBehaviour
         {
             Vector3 ragPos = new Vector3(ragdoll.position.x + rPosDiff.x, ragdoll.position.y + rPosDiff.y, 
                 ragdoll.position.z + rPosDiff.z);
-            Vector3 ragRotation = new Vector3(ragdoll.eulerAngles.x + rAngleDiff.x, ragdoll.eulerAngles.y + rAngleDiff.y, 
-                ragdoll.eulerAngles.z + rAngleDiff.z);
             myTransform.position = ragPos;
             myTransform.LookAt(ragdoll.position);
         }
