@@ -47,7 +47,7 @@ public class KTSlider : MonoBehaviour {
 
 	public void SetValue(int curValue, int maxValue) {
 		AssignSlider();
-		float val = (float)curValue / (float)maxValue;
+		float val = (float)curValue / maxValue;
 		slider.value = val;
 	}
 
