@@ -27,9 +27,9 @@ public static class KTPlayerPrefs {
 	private static int GetActualValue(string key) {
 		string val = PlayerPrefs.GetString(GetKey(key));
 		if(val != null) {
-			string[] newString = val.Split('$');
-			if(newString.Length > 1) {
-				string intString = newString[1];
+			string[] parts = val.Split('$');
+			if(parts.Length > 1) {
+				string intString = parts[1];
 				int v = 0;
 				int.TryParse(intString, out v);
 				return v;
@@ -42,16 +42,10 @@ public static class KTPlayerPrefs {
 	}
 
 	private static string GetKey(string key) {
-		string s = string.Empty;
-		s = string.Empty + key.GetHashCode() + key;
-
-		return s;
+		return key.GetHashCode() + key;
 	}
 
 	private static string GetValue(int val) {
-		string s = string.Empty;
-		s = string.Empty + val.GetHashCode() + "$" + val;
-
-		return s;
+		return val.GetHashCode() + "$" + val;
 	}
 }
